@@ -1,0 +1,14 @@
+namespace TELTATRO.Identity.DataAccess.Validators;
+
+/// <summary>
+/// Weryfikuje poprawność adresu email na podstawie odpowiedzi adresata.
+/// </summary>
+public interface ISmtpMailboxEmailValidator
+{
+    /// <summary>
+    /// Weryfikuje poprawność adresu email.
+    /// </summary>
+    /// <param name="email">Adres email</param>
+    /// <returns>True jeśli podany adres email jest poprawny, w przeciwnym razie false.</returns>
+    (bool result, string errorMsg) IsValid(string email);
+}

@@ -1,0 +1,246 @@
+using System.Net.Http;
+
+using TELTATRO.Data.Core;
+using TELTATRO.Data.Core.Dictionaries;
+using TELTATRO.Identity.UI.Core.Model;
+
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace TELTATRO.Identity.UI.Core.Queries;
+
+using System.Net.Http.Json;
+using System.Text;
+
+/// <summary>
+/// Reads users, claims, roles and lock states from the identity API; non-success responses throw
+/// with the body as the message, except in GetUserTenantClaim and TestIfUserIsLocked.
+/// </summary>
+public class UserQueries : IUserQueries
+{
+    private readonly HttpClient _client;
+
+    public UserQueries(HttpClient httpClient)
+    {
+        _client = httpClient;
+    }
+
+    public async Task<BasicUserInfo[]> GetUsers(string searchString = "")
+    {
+        // A null search string is sent as empty, which the API receives as no filter.
+        HttpResponseMessage responseMessage = await _client.GetAsync("users?searchText=" + Uri.EscapeDataString(searchString ?? string.Empty) + "&pageSize=99999");
+        string contentResponse = await responseMessage.Content.ReadAsStringAsync();
+
+        if (!responseMessage.IsSuccessStatusCode)
+        {
+            throw new Exception($"{contentResponse}");
+        }
+
+        JObject jsonObject = JsonConvert.DeserializeObject<JObject>(contentResponse);
+        JToken? usersObject = jsonObject["users"];
+        Dictionary<string, object>[]? dictionaryUsers = usersObject?.ToObject<Dictionary<string, object>[]>();
+
+        // A missing "users" field yields an empty array.
+        if (dictionaryUsers == null)
+        {
+            return Array.Empty<BasicUserInfo>();
+        }
+
+        // Only the id and user name are filled; the other BasicUserInfo fields keep their
+        // defaults.
+        IEnumerable<BasicUserInfo> rawFoundUsers = dictionaryUsers.Select(dic => new BasicUserInfo
+        {
+            ID = dic.GetSafeStringValue("id"),
+            UserName = dic.GetSafeStringValue("userName")
+        });
+
+        return
+            rawFoundUsers
+                .ToArray();
+    }
+
+    /// <summary>
+    /// Returns each user as a raw key/value map, in whatever shape the API sends.
+    /// </summary>
+    public async Task<IDictionary<string, object>[]> GetUserListForTenant(string tenantCode)
+    {
+        HttpResponseMessage responseMessage = await _client.GetAsync("tenantusers" + $"/{tenantCode}" + "?pageSize=99999");
+        string contentResponse = await responseMessage.Content.ReadAsStringAsync();
+
+        if (!responseMessage.IsSuccessStatusCode)
+        {
+            throw new Exception($"{contentResponse}");
+        }
+
+        // This endpoint answers with a top-level JSON array, unlike the others, which wrap their
+        // lists in an object.
+        JArray jsonObject = JsonConvert.DeserializeObject<JArray>(contentResponse);
+        Dictionary<string, object>[]? dictionaryUsers = jsonObject?.ToObject<Dictionary<string, object>[]>();
+
+        IDictionary<string, object>[] foundUsers = dictionaryUsers;
+        return foundUsers;
+    }
+
+    public async Task<Claim[]> GetUserClaims(string userID)
+    {
+        HttpResponseMessage responseMessage = await _client.GetAsync($"users/{userID}/claims?pageSize=99999");
+        string contentResponse = await responseMessage.Content.ReadAsStringAsync();
+
+        if (!responseMessage.IsSuccessStatusCode)
+        {
+            throw new Exception($"{contentResponse}");
+        }
+
+        JObject jsonObject = JsonConvert.DeserializeObject<JObject>(contentResponse);
+        JToken? claimsObject = jsonObject["claims"];
+        // Returns null when the "claims" field is missing.
+        Claim[]? claims = claimsObject?.ToObject<Claim[]>();
+        return claims;
+    }
+
+    public async Task<UserIdentity> GetUser(string userID)
+    {
+        HttpResponseMessage responseMessage = await _client.GetAsync($"users/{userID}");
+        string contentResponse = await responseMessage.Content.ReadAsStringAsync();
+
+        if (!responseMessage.IsSuccessStatusCode)
+        {
+            throw new Exception($"{contentResponse}");
+        }
+
+        JObject jsonObject = JsonConvert.DeserializeObject<JObject>(contentResponse);
+        // Returns null when the body is JSON null.
+        UserIdentity? user = jsonObject?.ToObject<UserIdentity>();
+        return user;
+    }
+
+    public async Task<Role[]> GetUserRoles(string userID)
+    {
+        HttpResponseMessage responseMessage = await _client.GetAsync($"users/{userID}/roles?pageSize=99999");
+        string contentResponse = await responseMessage.Content.ReadAsStringAsync();
+
+        if (!responseMessage.IsSuccessStatusCode)
+        {
+            throw new Exception($"{contentResponse}");
+        }
+
+        JObject jsonObject = JsonConvert.DeserializeObject<JObject>(contentResponse);
+        JToken? rolesObject = jsonObject["roles"];
+        Dictionary<string, object>[]? dictionaryRoles = rolesObject?.ToObject<Dictionary<string, object>[]>();
+
+        // A missing "roles" field yields an empty array.
+        if (dictionaryRoles == null)
+        {
+            return Array.Empty<Role>();
+        }
+
+        return
+            dictionaryRoles.Select(dic => new Role
+            {
+                Id = dic.GetSafeStringValue("id"),
+                Name = dic.GetSafeStringValue("name")
+            })
+            .ToArray();
+    }
+
+    /// <summary>
+    /// Posts the IDs as {"Users": [...]} and returns each user's roles keyed as the API keys them.
+    /// </summary>
+    public async Task<IDictionary<string, Role[]>> GetRolesByUsers(string[] userIDs)
+    {
+        var conten = new
+        {
+            Users = userIDs
+        };
+        string myContent = JsonConvert.SerializeObject(conten);
+        using StringContent content = new StringContent(myContent.ToString(), Encoding.UTF8, "application/json");
+
+        HttpResponseMessage responseMessage = await _client.PostAsync("users/roles-for-users", content);
+        string contentResponse = await responseMessage.Content.ReadAsStringAsync();
+
+        if (!responseMessage.IsSuccessStatusCode)
+        {
+            throw new Exception($"{contentResponse}");
+        }
+
+        JObject jsonObject = JsonConvert.DeserializeObject<JObject>(contentResponse);
+        Dictionary<string, Dictionary<string, object>[]>? dictionaryRoles =
+            jsonObject.ToObject<Dictionary<string, Dictionary<string, object>[]>>();
+
+        // Every user key in the response needs a non-null array; a null value would throw here.
+        return dictionaryRoles.ToDictionary(q => q.Key,
+            q => q.Value.Select(dic => new Role
+            {
+                Id = dic.GetSafeStringValue("id"),
+                Name = dic.GetSafeStringValue("name")
+            })
+            .ToArray());
+    }
+
+    /// <summary>
+    /// Posts the IDs in the same body shape as GetRolesByUsers; the response maps each key to its
+    /// locked flag.
+    /// </summary>
+    public async Task<IDictionary<string, bool>> GetIsLockedStateByUsers(string[] userIDs)
+    {
+        var conten = new
+        {
+            Users = userIDs
+        };
+        string myContent = JsonConvert.SerializeObject(conten);
+        using StringContent content = new StringContent(myContent.ToString(), Encoding.UTF8, "application/json");
+
+        HttpResponseMessage responseMessage = await _client.PostAsync("users/is-locked-for-users", content);
+        string contentResponse = await responseMessage.Content.ReadAsStringAsync();
+
+        if (!responseMessage.IsSuccessStatusCode)
+        {
+            throw new Exception($"{contentResponse}");
+        }
+
+        JObject jsonObject = JsonConvert.DeserializeObject<JObject>(contentResponse);
+        return
+            jsonObject.ToObject<Dictionary<string, bool>>();
+    }
+
+    /// <summary>
+    /// Never throws; any failure, including a transport exception, comes back as false with a
+    /// message.
+    /// </summary>
+    public async Task<(bool isSuccess, string responseContents)> GetUserTenantClaim(string userID)
+    {
+        try
+        {
+            HttpResponseMessage responseMessageAddClaim = await _client.GetAsync($"users/{userID}/claims");
+            if (!responseMessageAddClaim.IsSuccessStatusCode)
+            {
+                string responseContent = await responseMessageAddClaim.Content.ReadAsStringAsync();
+                // The error body is preferred, and the reason phrase is used only when the body is
+                // empty.
+                if (!string.IsNullOrEmpty(responseContent)) return (false, responseContent);
+                string errorMessage = responseMessageAddClaim.ReasonPhrase;
+                return (false, errorMessage);
+            }
+
+            string response = await responseMessageAddClaim.Content.ReadAsStringAsync();
+            // The raw claims JSON is returned unparsed for the caller to read.
+            return (true, response);
+        }
+        catch (Exception ex)
+        {
+            return (false, ex.Message.ToString());
+        }
+    }
+
+    /// <summary>
+    /// Reads the status code nowhere, so an error body without "isLocked" makes the cast throw.
+    /// </summary>
+    public async Task<bool> TestIfUserIsLocked(string userID)
+    {
+        HttpResponseMessage response = await _client.GetAsync($"users/{userID}/is-locked");
+        string responceContent = await response.Content.ReadAsStringAsync();
+        dynamic json = JObject.Parse(responceContent);
+
+        return (bool)json.isLocked;
+    }
+}

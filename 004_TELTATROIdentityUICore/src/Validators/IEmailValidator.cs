@@ -1,0 +1,9 @@
+namespace TELTATRO.Identity.UI.Core.Validators;
+
+/// <summary>
+/// Yields one reason string alongside the validity flag.
+/// </summary>
+public interface IEmailValidator
+{
+    (bool isValid, string reason) IsValid(string email);
+}

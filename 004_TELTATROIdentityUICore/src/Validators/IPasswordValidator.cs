@@ -1,0 +1,9 @@
+namespace TELTATRO.Identity.UI.Core.Validators;
+
+/// <summary>
+/// Returns an array of reasons, so several failures can be reported together.
+/// </summary>
+public interface IPasswordValidator
+{
+    (bool isValid, string[] reasons) IsValid(string password);
+}

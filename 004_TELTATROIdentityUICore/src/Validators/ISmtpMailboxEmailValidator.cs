@@ -1,0 +1,9 @@
+namespace TELTATRO.Identity.UI.Core.Validators;
+
+/// <summary>
+/// Shares IEmailValidator's signature but is a separate contract, injected independently.
+/// </summary>
+public interface ISmtpMailboxEmailValidator
+{
+    (bool isValid, string reason) IsValid(string email);
+}
