@@ -24,9 +24,8 @@ public partial class DeleteConfirmationDialog : ComponentBase
     private async Task YesClicked()
     {
         await _dialog!.HideAsync();
-        // Hide runs before the callback, and Confirmed always receives false because no value is
-        // passed.
-        await Confirmed.InvokeAsync();
+        // Hide runs before the callback.
+        await Confirmed.InvokeAsync(true);
     }
 
     public void ShowDialog()

@@ -18,7 +18,7 @@ public partial class EditUserDialog : ComponentBase
     public async Task ShowDialog(UserRecord user)
     {
         // The caller's record is edited in place, so Cancel leaves typed changes on that object
-        // and passes it back with DialogResult.Cancel.
+        // and passes it back with DialogResult.Cancelled.
         userRecord = user;
 
         await _editUserDialog!.ShowAsync();
@@ -29,7 +29,7 @@ public partial class EditUserDialog : ComponentBase
         // Without a subscriber the dialog still hides; only the notification is skipped.
         if (Closed.HasDelegate)
         {
-            await Closed.InvokeAsync((DialogResult.Cancel, userRecord!));
+            await Closed.InvokeAsync((DialogResult.Cancelled, userRecord!));
         }
 
         await _editUserDialog!.HideAsync();
@@ -43,7 +43,7 @@ public partial class EditUserDialog : ComponentBase
 
         if (Closed.HasDelegate)
         {
-            await Closed.InvokeAsync((DialogResult.OK, userRecord!));
+            await Closed.InvokeAsync((DialogResult.Success, userRecord!));
         }
 
         await _editUserDialog!.HideAsync();

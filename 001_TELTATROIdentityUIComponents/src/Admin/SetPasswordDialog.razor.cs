@@ -26,13 +26,13 @@ public partial class SetPasswordDialog : ComponentBase
     {
         try
         {
-            var errors = await UserCommands!.ChangePassword(UserRecord!.Id, NewPassword!);
+            var errors = await UserCommands!.ChangePassword(UserRecord!.ID, NewPassword!);
 
-            // A null or empty error list counts as success; only a non-empty list reports Error
+            // A null or empty error list counts as success; only a non-empty list reports Failure
             // and closes with the errors.
             if (errors?.Any() == true)
             {
-                await Closed.InvokeAsync((DialogResult.Error, UserRecord!, errors));
+                await Closed.InvokeAsync((DialogResult.Failure, UserRecord!, errors));
                 await _dialog!.HideAsync();
             }
             else
@@ -42,7 +42,7 @@ public partial class SetPasswordDialog : ComponentBase
                 NewPassword = "";
                 StateHasChanged();
 
-                await Closed.InvokeAsync((DialogResult.OK, UserRecord!, errors));
+                await Closed.InvokeAsync((DialogResult.Success, UserRecord!, errors));
                 await _dialog!.HideAsync();
             }
         }
@@ -63,10 +63,10 @@ public partial class SetPasswordDialog : ComponentBase
     private async Task Close(object args)
     {
         // Close runs for both the close icon and overlay clicks; checking Visible avoids sending
-        // Cancel for a dialog already hidden.
+        // Cancelled for a dialog already hidden.
         if (_dialog!.Visible)
         {
-            await Closed.InvokeAsync((DialogResult.Cancel, UserRecord!, null));
+            await Closed.InvokeAsync((DialogResult.Cancelled, UserRecord!, null));
             _isVisible = false;
         }
     }

@@ -1,29 +1,34 @@
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Http;
 
 namespace TELTATRO.Identity.UI.Components.EndUser
 {
-	public class LoginComponent : ComponentBase
-	{
-		[Parameter]
-		public string RedirectURL { get; set; }
+    /// <summary>
+    /// Shows a placeholder heading, then performs a full page load to the sign-in page, carrying
+    /// RedirectURL as the return target.
+    /// </summary>
+    public class LoginComponent : ComponentBase
+    {
+        [Inject] IHttpContextAccessor HttpContextAccessor { get; set; } = null;
+        [Inject] NavigationManager NavigationManager { get; set; } = null;
+        [Parameter] public string RedirectURL { get; set; }
 
-		[Inject]
-		private NavigationManager NavigationManager { get; set; } = null!;
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
+        {
+            builder.AddMarkupContent(0, "<h3>Redirecting...</h3>");
+        }
 
-		protected override void BuildRenderTree(RenderTreeBuilder builder)
-		{
-			builder.AddMarkupContent(0, "<h3>Redirecting...</h3>");
-		}
+        protected override async Task OnAfterRenderAsync(bool firstRender)
+        {
+            // RedirectURL is appended without encoding, so any '&' or '#' inside it splits the
+            // query string.
+            string loginURL = "Login?redirectUri=" + RedirectURL;
+            // forceLoad true makes the browser request the page from the server instead of routing
+            // client-side.
+            NavigationManager.NavigateTo(loginURL, true);
 
-		protected override async Task OnAfterRenderAsync(bool firstRender)
-		{
-			var loginURL = $"Login?redirectUri={RedirectURL}";
-			// Runs after every render; forceLoad makes the browser fetch the login page from the
-			// server instead of routing within the app.
-			NavigationManager.NavigateTo(loginURL, true);
-			await base.OnAfterRenderAsync(firstRender);
-		}
-	}
+            await base.OnAfterRenderAsync(firstRender);
+        }
+    }
 }

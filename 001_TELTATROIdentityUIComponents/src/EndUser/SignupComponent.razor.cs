@@ -1,5 +1,6 @@
 using System.Linq.Expressions;
 using System.Net;
+using TELTATRO.Identity.DataAccess.Commands;
 using TELTATRO.Identity.DataAccess.Model;
 using TELTATRO.Identity.UI.Core;
 using TELTATRO.Identity.UI.Core.Commands;

@@ -1,4 +1,5 @@
 using TELTATRO.Identity.DataAccess.Model;
+using TELTATRO.Identity.UI.Core.Model;
 
 namespace TELTATRO.Identity.UI.Components.Events;
 

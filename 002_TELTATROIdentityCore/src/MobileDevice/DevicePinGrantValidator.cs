@@ -6,6 +6,7 @@ using IdentityServer4.Models;
 using IdentityServer4.Validation;
 using Microsoft.AspNetCore.Identity;
 using TELTATRO.Identity.Core.Identity;
+using UserIdentity = TELTATRO.Identity.DataAccess.Model.UserIdentity;
 
 namespace TELTATRO.Identity.Core.MobileDevice
 {

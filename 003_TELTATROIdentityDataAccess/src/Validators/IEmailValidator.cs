@@ -10,5 +10,5 @@ public interface IEmailValidator
     /// </summary>
     /// <param name="email">Adres email</param>
     /// <returns>True jeśli podany adres email jest poprawny, w przeciwnym razie false.</returns>
-    (bool result, string errorMsg) IsValid(string email);
+    (bool isValid, string validationMessage) IsValid(string email);
 }

@@ -10,5 +10,5 @@ public interface IPasswordValidator
     /// </summary>
     /// <param name="password">Hasło.</param>
     /// <returns>Flaga informująca o wyniku walidacji (true - poprawne, false - niepoprawe) wraz z komunikatem o niezweryfikowanych warunkach.</returns>
-    (bool result, string[] unmatchedRequirements) IsValid(string password);
+    (bool isValid, string[] errors) IsValid(string password);
 }

@@ -1,4 +1,4 @@
-using TELTATRO.Identity.UI.Core.Model;
+using TELTATRO.Identity.DataAccess.Model;
 using TELTATRO.Messaging.Core.ServiceBus;
 using TELTATRO.Messaging.Core.Workflow;
 using TELTATRO.Messaging.Core.Workflow.Parameters;

@@ -4,10 +4,16 @@ using TELTATRO.Identity.UI.Core.Auth;
 using TELTATRO.Identity.UI.Core.Commands;
 using TELTATRO.Identity.UI.Core.Configuration;
 using TELTATRO.Identity.UI.Core.Queries;
+using TELTATRO.Identity.UI.Core.Services;
 using TELTATRO.Identity.UI.Core.Validators;
+using TELTATRO.Identity.DataAccess.Auth;
+using TELTATRO.Identity.DataAccess.Commands;
+using TELTATRO.Identity.DataAccess.Queries;
+using IUserQueries = TELTATRO.Identity.DataAccess.Queries.IUserQueries;
 using TELTATRO.IdentityClient.Configuration;
 using TELTATRO.Messaging.Core.ServiceBus;
 using TELTATRO.Messaging.Core.Workflow;
+using Microsoft.AspNetCore.Identity.UI.Services;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Polly;
@@ -26,6 +32,7 @@ namespace TELTATRO.Identity.UI.Core.Extensions
             // The token provider is a singleton so every client shares one provider; the
             // delegating handler is transient because each HTTP client pipeline needs its own
             // instance.
+            services.TryAddSingleton(authConfiguration);
             services.TryAddSingleton<IIdentityAdminApiAccessTokenProvider, IdentityAdminApiAccessTokenProvider>();
             services.TryAddTransient<IdentityAdminApiAccessTokenPropagationDelegatingHandler>();
 
@@ -84,6 +91,7 @@ namespace TELTATRO.Identity.UI.Core.Extensions
             services.TryAddSingleton<IEmailValidator, BasicEmailValidator>();
             services.TryAddSingleton<ISmtpMailboxEmailValidator, SmtpMailboxEmailValidator>();
             services.TryAddSingleton<ICaptchaValidator, CaptchaValidator>();
+            services.TryAddSingleton<IEmailSender, EmailSender>();
 
             //Identity API
             services.AddB3IdentityAPIDataAccess(authConfiguration);
@@ -93,7 +101,8 @@ namespace TELTATRO.Identity.UI.Core.Extensions
                 .TryAddSingleton(new GoogleCaptchaConfiguration()
                 {
                     CaptchaSecretKey = identityUIConfiguration.GoogleCaptchaSecretKey,
-                    CaptchaSitekey = identityUIConfiguration.GoogleCaptchaSiteKey
+                    CaptchaSitekey = identityUIConfiguration.GoogleCaptchaSiteKey,
+                    CaptchaVerifyUrl = identityUIConfiguration.GoogleCaptchaVerifyUrl
                 });
 
             //Notifications

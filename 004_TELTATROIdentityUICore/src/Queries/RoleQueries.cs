@@ -1,5 +1,6 @@
 using TELTATRO.Data.Core.Dictionaries;
-using TELTATRO.Identity.UI.Core.Model;
+using TELTATRO.Identity.DataAccess.Model;
+using TELTATRO.Identity.DataAccess.Queries;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -2,7 +2,7 @@ using System.Net.Http;
 
 using TELTATRO.Data.Core;
 using TELTATRO.Data.Core.Dictionaries;
-using TELTATRO.Identity.UI.Core.Model;
+using TELTATRO.Identity.DataAccess.Model;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -16,7 +16,7 @@ using System.Text;
 /// Reads users, claims, roles and lock states from the identity API; non-success responses throw
 /// with the body as the message, except in GetUserTenantClaim and TestIfUserIsLocked.
 /// </summary>
-public class UserQueries : IUserQueries
+public class UserQueries : DataAccess.Queries.IUserQueries
 {
     private readonly HttpClient _client;
 
@@ -25,7 +25,7 @@ public class UserQueries : IUserQueries
         _client = httpClient;
     }
 
-    public async Task<BasicUserInfo[]> GetUsers(string searchString = "")
+    public async Task<UserRecord[]> GetUsers(string searchString = "")
     {
         // A null search string is sent as empty, which the API receives as no filter.
         HttpResponseMessage responseMessage = await _client.GetAsync("users?searchText=" + Uri.EscapeDataString(searchString ?? string.Empty) + "&pageSize=99999");
@@ -43,12 +43,12 @@ public class UserQueries : IUserQueries
         // A missing "users" field yields an empty array.
         if (dictionaryUsers == null)
         {
-            return Array.Empty<BasicUserInfo>();
+            return Array.Empty<UserRecord>();
         }
 
-        // Only the id and user name are filled; the other BasicUserInfo fields keep their
+        // Only the id and user name are filled; the other UserRecord fields keep their
         // defaults.
-        IEnumerable<BasicUserInfo> rawFoundUsers = dictionaryUsers.Select(dic => new BasicUserInfo
+        IEnumerable<UserRecord> rawFoundUsers = dictionaryUsers.Select(dic => new UserRecord
         {
             ID = dic.GetSafeStringValue("id"),
             UserName = dic.GetSafeStringValue("userName")
@@ -207,7 +207,7 @@ public class UserQueries : IUserQueries
     /// Never throws; any failure, including a transport exception, comes back as false with a
     /// message.
     /// </summary>
-    public async Task<(bool isSuccess, string responseContents)> GetUserTenantClaim(string userID)
+    public async Task<(bool fountUser, string tenantCode)> GetUserTenantClaim(string userID)
     {
         try
         {

@@ -10,6 +10,7 @@ public class GoogleCaptchaConfiguration
 {
     public string CaptchaSecretKey { get; set; }
     public string CaptchaSitekey { get; set; }
+    public string CaptchaVerifyUrl { get; set; }
 }
 
 /// <summary>
@@ -48,7 +49,7 @@ public class CaptchaValidator : ICaptchaValidator
             new KeyValuePair<string,string>("remoteip", _httpContextAccessor.HttpContext.Connection.RemoteIpAddress.ToString()),
         }
         );
-        HttpResponseMessage res = await client.PostAsync("https://www.google.com/recaptcha/api/siteverify", contet);
+        HttpResponseMessage res = await client.PostAsync(_captchaConfiguration.CaptchaVerifyUrl, contet);
         JObject? resJson = JObject.Parse(await res.Content.ReadAsStringAsync());
         // Newtonsoft renders a JSON true as "True", so this string comparison matches only a
         // boolean true.

@@ -5,5 +5,5 @@ namespace TELTATRO.Identity.UI.Core.Validators;
 /// </summary>
 public interface IPasswordValidator
 {
-    (bool isValid, string[] reasons) IsValid(string password);
+    (bool isValid, string[] userMessages) IsValid(string password);
 }

@@ -5,5 +5,5 @@ namespace TELTATRO.Identity.UI.Core.Validators;
 /// </summary>
 public interface ISmtpMailboxEmailValidator
 {
-    (bool isValid, string reason) IsValid(string email);
+    (bool isValid, string userMessage) IsValid(string email);
 }
