@@ -1,6 +1,7 @@
 // Stand-in for Syncfusion.Blazor.Notifications (not served by any registry): a toast shown as plain HTML.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Syncfusion.Blazor.Popups;
 
 namespace Syncfusion.Blazor.Notifications;
 
@@ -28,11 +29,7 @@ public class SfToast : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder b)
     {
-        b.OpenComponent<CascadingValue<SfToast>>(0);
-        b.AddAttribute(1, "Value", this);
-        b.AddAttribute(2, "IsFixed", true);
-        b.AddAttribute(3, "ChildContent", ChildContent);
-        b.CloseComponent();
+        b.CascadeToParts(this, ChildContent);
         if (_shown == null) return;
         b.OpenElement(4, "div");
         b.AddAttribute(5, "class", $"e-toast e-toast-{X?.ToLowerInvariant()} {_shown.CssClass}");

@@ -72,11 +72,7 @@ public class SfDialog : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder b)
     {
-        b.OpenComponent<CascadingValue<SfDialog>>(0);
-        b.AddAttribute(1, "Value", this);
-        b.AddAttribute(2, "IsFixed", true);
-        b.AddAttribute(3, "ChildContent", ChildContent);
-        b.CloseComponent();
+        b.CascadeToParts(this, ChildContent);
         if (!Visible) return;
         if (IsModal)
         {
@@ -121,6 +117,21 @@ public class SfDialog : ComponentBase
         }
         b.CloseElement();
         b.CloseElement();
+    }
+}
+
+internal static class PartsCascade
+{
+    // Renders the child content, first in the caller's tree, with the component cascaded to the parts placed inside it.
+    public static void CascadeToParts<T>(this RenderTreeBuilder b, T component, RenderFragment childContent)
+    {
+        b.OpenRegion(0);
+        b.OpenComponent<CascadingValue<T>>(0);
+        b.AddAttribute(1, "Value", component);
+        b.AddAttribute(2, "IsFixed", true);
+        b.AddAttribute(3, "ChildContent", childContent);
+        b.CloseComponent();
+        b.CloseRegion();
     }
 }
 

@@ -1,6 +1,7 @@
 // Stand-in for Syncfusion.Blazor.SplitButtons (not served by any registry): a button that shows a spinner while in progress.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Syncfusion.Blazor.Popups;
 using Microsoft.AspNetCore.Components.Web;
 
 namespace Syncfusion.Blazor.SplitButtons;
@@ -42,11 +43,7 @@ public class SfProgressButton : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder b)
     {
-        b.OpenComponent<CascadingValue<SfProgressButton>>(0);
-        b.AddAttribute(1, "Value", this);
-        b.AddAttribute(2, "IsFixed", true);
-        b.AddAttribute(3, "ChildContent", ChildContent);
-        b.CloseComponent();
+        b.CascadeToParts(this, ChildContent);
         b.OpenElement(4, "button");
         b.AddAttribute(5, "class", $"e-btn e-progress-btn{(IsPrimary ? " e-primary" : "")} {CssClass}");
         b.AddMultipleAttributes(6, Attributes);
