@@ -11,13 +11,13 @@ public class SignUpTests
 {
     private const string Refused = """{"success":false,"error-codes":["invalid-input-response"]}""";
 
-    private static (BunitContext, IRenderedComponent<SignupComponent>) Render(Api api, string outbox = null, string mode = "Phone")
+    private static (BunitContext, IRenderedComponent<SignupComponent>) Render(Api api, string outbox = null, string mode = "Phone", bool askForName = true)
     {
         var ctx = Host.Ui(api, outbox);
         ctx.JSInterop.Setup<string>("runCaptcha", "submit").SetResult("tok");
-        var cut = ctx.Render<SignupComponent>(p => p.Add(x => x.TenantCode, "T1").Add(x => x.AskForName, true)
+        var cut = ctx.Render<SignupComponent>(p => p.Add(x => x.TenantCode, "T1").Add(x => x.AskForName, askForName)
             .Add(x => x.DefaultEmailOrPhone, mode).Add(x => x.NewUserInitialSetOfRoleIDs, new[] { "r1" }));
-        cut.Find("#fullname").Change("Ann Lee");
+        if (askForName) cut.Find("#fullname").Change("Ann Lee");
         return (ctx, cut);
     }
 
@@ -28,13 +28,14 @@ public class SignUpTests
     }
 
     [Theory]
-    [InlineData(null)]
-    [InlineData("ann@example.com")]
-    public async Task ByPhoneReachesSignUpCompletedAndWritesTheConfirmationSagaWhenAnEmailIsGiven(string email)
+    [InlineData(null, true)]
+    [InlineData("ann@example.com", true)]
+    [InlineData(null, false)]
+    public async Task ByPhoneReachesSignUpCompletedAndWritesTheConfirmationSagaWhenAnEmailIsGiven(string email, bool askForName)
     {
         var api = new Api().On("POST /recaptcha/api/siteverify", """{"success":true}""").On("POST /api/users/sign-up", """{"id":"u9"}""");
         var outbox = Host.NewFolder();
-        var (ctx, cut) = Render(api, outbox, email == null ? "Phone" : "Email");
+        var (ctx, cut) = Render(api, outbox, email == null ? "Phone" : "Email", askForName);
         if (email != null)
         {
             cut.Find("#Email").Change(email);
@@ -47,7 +48,7 @@ public class SignUpTests
         var signUp = api.To("POST /api/users/sign-up").Single();
         Assert.Equal("Bearer t1", signUp.Auth);
         var command = JObject.Parse(signUp.Body);
-        Assert.Equal(("5551234567", "Ann", "Lee", "T1", "r1"), ((string)command["Username"], (string)command["FirstName"],
+        Assert.Equal(("5551234567", askForName ? "Ann" : null, askForName ? "Lee" : null, "T1", "r1"), ((string)command["Username"], (string)command["FirstName"],
             (string)command["LastName"], (string)command["TenantCode"], (string)command["Roles"]![0]));
         var navigation = ctx.Services.GetRequiredService<BunitNavigationManager>().History.Single();
         Assert.Equal("SignUpCompleted?username=" + Uri.EscapeDataString(email ?? "5551234567"), navigation.Uri);

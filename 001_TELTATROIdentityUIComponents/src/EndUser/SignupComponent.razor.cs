@@ -50,10 +50,11 @@ public partial class SignupComponent : ComponentBase
     public string ValidationError { get; set; }
 
     /// <summary>
-    /// All four checks must pass regardless of AskForName or the username type, so each validator
-    /// has to accept the field that is hidden or left blank.
+    /// The email, phone and password checks must pass regardless of the username type, so each
+    /// validator has to accept the field that is hidden or left blank; the name check counts only
+    /// when AskForName shows its box.
     /// </summary>
-    public bool IsFormValid() => NewUser.IsValidFullName() && NewUser.IsValidEmail() && NewUser.IsValidPhone() && NewUser.IsValidPassword();
+    public bool IsFormValid() => (!AskForName || NewUser.IsValidFullName()) && NewUser.IsValidEmail() && NewUser.IsValidPhone() && NewUser.IsValidPassword();
 
     public bool IsSubmitInProgress { get; set; }
 
