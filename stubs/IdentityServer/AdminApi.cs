@@ -56,7 +56,7 @@ public static class AdminApi
             new { roles = await RolesOf(users, roles, id) });
 
         api.MapGet("users/{id}/is-locked", async (string id, UserManager<UserIdentity> users) =>
-            new { isLocked = await users.FindByIdAsync(id) is { } user && await users.IsLockedOutAsync(user) });
+            new { isLocked = await IsLocked(users, id) });
 
         api.MapPost("users/roles-for-users", async (UserIds body, UserManager<UserIdentity> users, RoleManager<IdentityRole> roles) =>
         {
@@ -68,8 +68,7 @@ public static class AdminApi
         api.MapPost("users/is-locked-for-users", async (UserIds body, UserManager<UserIdentity> users) =>
         {
             var result = new Dictionary<string, bool>();
-            foreach (var id in body.Users ?? [])
-                result[id] = await users.FindByIdAsync(id) is { } user && await users.IsLockedOutAsync(user);
+            foreach (var id in body.Users ?? []) result[id] = await IsLocked(users, id);
             return result;
         });
 
@@ -211,6 +210,9 @@ public static class AdminApi
         var names = await users.GetRolesAsync(user);
         return await roles.Roles.Where(r => names.Contains(r.Name)).Select(r => (object)new { r.Id, r.Name }).ToArrayAsync();
     }
+
+    private static async Task<bool> IsLocked(UserManager<UserIdentity> users, string id) =>
+        await users.FindByIdAsync(id) is { } user && await users.IsLockedOutAsync(user);
 
     private static async Task<IResult> WithUser(UserManager<UserIdentity> users, string id, Func<UserIdentity, Task<IResult>> action) =>
         await users.FindByIdAsync(id) is { } user ? await action(user) : Missing("User");
