@@ -14,24 +14,28 @@ public class SignUpTests
     private static (BunitContext, IRenderedComponent<SignupComponent>) Render(Api api, string outbox = null, string mode = "Phone", bool askForName = true)
     {
         var ctx = Host.Ui(api, outbox);
-        ctx.JSInterop.Setup<string>("runCaptcha", "submit").SetResult("tok");
         var cut = ctx.Render<SignupComponent>(p => p.Add(x => x.TenantCode, "T1").Add(x => x.AskForName, askForName)
             .Add(x => x.DefaultEmailOrPhone, mode).Add(x => x.NewUserInitialSetOfRoleIDs, new[] { "r1" }));
         if (askForName) cut.Find("#fullname").Change("Ann Lee");
         return (ctx, cut);
     }
 
-    private static async Task Submit(IRenderedComponent<SignupComponent> cut, string password = "Abcdefg1")
+    private static async Task Submit(BunitContext ctx, IRenderedComponent<SignupComponent> cut, string password = "Abcdefg1", int clicks = 1)
     {
         await cut.Find("input[id^=password_]").InputAsync(new ChangeEventArgs { Value = password });
-        await cut.Find("#submit-button").ClickAsync(new());
+        var captcha = ctx.JSInterop.Setup<string>("runCaptcha", "submit");
+        // Every click lands while the first one still awaits the captcha.
+        var submits = Enumerable.Range(0, clicks).Select(_ => cut.Find("#submit-button").ClickAsync(new())).ToArray();
+        captcha.SetResult("tok");
+        await Task.WhenAll(submits);
     }
 
     [Theory]
-    [InlineData(null, true)]
-    [InlineData("ann@example.com", true)]
-    [InlineData(null, false)]
-    public async Task ByPhoneReachesSignUpCompletedAndWritesTheConfirmationSagaWhenAnEmailIsGiven(string email, bool askForName)
+    [InlineData(null, true, 1)]
+    [InlineData("ann@example.com", true, 1)]
+    [InlineData(null, false, 1)]
+    [InlineData(null, true, 3)]
+    public async Task ByPhoneReachesSignUpCompletedAndWritesTheConfirmationSagaWhenAnEmailIsGiven(string email, bool askForName, int clicks)
     {
         var api = new Api().On("POST /recaptcha/api/siteverify", """{"success":true}""").On("POST /api/users/sign-up", """{"id":"u9"}""");
         var outbox = Host.NewFolder();
@@ -42,7 +46,7 @@ public class SignUpTests
             cut.Find("button.b3-link-button-under-textbox").Click();
         }
         cut.Find("#Phone").Change("5551234567");
-        await Submit(cut);
+        await Submit(ctx, cut, clicks: clicks);
 
         Assert.Equal("secret=secret&response=tok&remoteip=127.0.0.1", api.Body("POST /recaptcha/api/siteverify"));
         var signUp = api.To("POST /api/users/sign-up").Single();
@@ -66,7 +70,7 @@ public class SignUpTests
         var api = new Api().On("POST /recaptcha/api/siteverify", """{"success":true}""");
         var (ctx, cut) = Render(api, mode: "Email");
         cut.Find("#Email").Change("ann@example.com");
-        await Submit(cut);
+        await Submit(ctx, cut);
 
         Assert.Contains("Could not validate sign up.", cut.Find(".b3-alert-area").TextContent);
         Assert.Contains("Enter a valid Email", cut.Markup);
@@ -82,7 +86,7 @@ public class SignUpTests
         var api = new Api().On("POST /recaptcha/api/siteverify", captcha).On("POST /api/users/sign-up", answer, status);
         var (ctx, cut) = Render(api);
         cut.Find("#Phone").Change("5551234567");
-        await Submit(cut);
+        await Submit(ctx, cut);
 
         Assert.Contains(shown, cut.Markup.Replace(Environment.NewLine, "\n"));
         Assert.Equal(signUps, api.To("POST /api/users/sign-up").Count());

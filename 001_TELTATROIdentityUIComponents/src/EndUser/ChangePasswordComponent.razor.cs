@@ -124,15 +124,15 @@ namespace TELTATRO.Identity.UI.Components.EndUser
         /// </summary>
         private async void OnSubmitClick()
         {
+            if (!this.editContextForChangePassword.Validate())
+                return;
+            if (this.IsSubmitInProgress)
+            {
+                return;
+            }
+            this.IsSubmitInProgress = true;
             try
             {
-                if (!this.editContextForChangePassword.Validate())
-                    return;
-                if (this.IsSubmitInProgress)
-                {
-                    return;
-                }
-                this.IsSubmitInProgress = true;
                 await this.SubmitButton.StartAsync(0d);
 
                 PasswordValidationErrors = PasswordModel.GetPasswordValidationErrors();

@@ -84,13 +84,13 @@ public partial class SignupComponent : ComponentBase
     /// </summary>
     private async Task OnSubmitClick(MouseEventArgs mouseEventArgs)
     {
+        // Guards against a second click while a submit is awaiting; it returns before the try, so
+        // only the submit that set the flag clears it in finally.
+        if (IsSubmitInProgress) return;
+        IsSubmitInProgress = true;
+
         try
         {
-            // Guards against a second click while a submit is awaiting; the flag is cleared only
-            // in finally, so every exit path re-enables submitting.
-            if (IsSubmitInProgress) return;
-            IsSubmitInProgress = true;
-
             await SubmitButton.StartAsync();//start the spin
 
             // The captcha token comes from the page script; Check is awaited before any
