@@ -111,6 +111,6 @@ public class SignUpTests
         ctx.Render<LoginComponent>(p => p.Add(x => x.RedirectURL, "/profile"));
 
         var navigation = ctx.Services.GetRequiredService<BunitNavigationManager>().History.Single();
-        Assert.Equal(("Login?redirectUri=/profile", true), (navigation.Uri, navigation.Options.ForceLoad));
+        Assert.Equal(("Login?redirectUri=%2Fprofile", true), (navigation.Uri, navigation.Options.ForceLoad));
     }
 }

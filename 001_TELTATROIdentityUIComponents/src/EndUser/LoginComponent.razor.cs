@@ -21,9 +21,8 @@ namespace TELTATRO.Identity.UI.Components.EndUser
 
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
-            // RedirectURL is appended without encoding, so any '&' or '#' inside it splits the
-            // query string.
-            string loginURL = "Login?redirectUri=" + RedirectURL;
+            // RedirectURL is encoded, so any '&' or '#' inside it stays part of the return address.
+            string loginURL = "Login?redirectUri=" + Uri.EscapeDataString(RedirectURL ?? "");
             // forceLoad true makes the browser request the page from the server instead of routing
             // client-side.
             NavigationManager.NavigateTo(loginURL, true);

@@ -57,7 +57,7 @@ public class UserProfileComponent : ComponentBase
         // appear while the email is being sent.
         StateHasChanged();
 
-        await EmailSender.SendEmailAsync(userProfile.Email, ConfirmationEmailTitle, ConfirmationEmailBody);
+        await EmailSender.SendEmailAsync((await GetAuthenticatedUser()).Email, ConfirmationEmailTitle, ConfirmationEmailBody);
 
         _isVerificationEmailSendProgress = false;
         _isVerificationEmailSent = true;
