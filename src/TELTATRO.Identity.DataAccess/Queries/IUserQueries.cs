@@ -47,7 +47,7 @@ public interface IUserQueries
     /// Użytkownika znaleziono: true, tenanta znaleziono: string, bieżącym tenantem jest znaleziony tenant.
     /// Użytkownika znaleziono: true, tenanta znaleziono: null, w bazie nie ma claim informującego o przypisaniu usera do tenanta.
     /// </returns>
-    Task<(bool fountUser, string tenantCode)> GetUserTenantClaim(string userID);
+    Task<(bool foundUser, string tenantCode)> GetUserTenantClaim(string userID);
 
     /// <summary>
     /// Sprawdza czy użytkownik o koncie zablokowanym.

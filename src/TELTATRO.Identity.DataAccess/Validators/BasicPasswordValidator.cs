@@ -8,7 +8,7 @@ namespace TELTATRO.Identity.DataAccess.Validators;
 /// </summary>
 public class BasicPasswordValidator : IPasswordValidator
 {
-    private readonly Regex hasMinium8Chars = new Regex(@".{8,}");
+    private readonly Regex hasMinimum8Chars = new Regex(@".{8,}");
     private readonly Regex hasNumber = new Regex(@"[0-9]+");
     private readonly Regex hasUpperChar = new Regex(@"[A-Z]+");
 
@@ -20,7 +20,7 @@ public class BasicPasswordValidator : IPasswordValidator
         password ??= string.Empty;
 
         // Eight characters pass; the regex needs at least eight.
-        if (!hasMinium8Chars.IsMatch(password)) errors.Add("Length must be greater than 8 characters");
+        if (!hasMinimum8Chars.IsMatch(password)) errors.Add("Length must be greater than 8 characters");
 
         if (!hasNumber.IsMatch(password)) errors.Add("Passowrd must contain numbers");
 

@@ -164,7 +164,7 @@ public partial class SignupComponent : ComponentBase
     private void ToggleEmailOrPhone() => 
         NewUser.UsernameType = NewUser.UsernameType == UsernameType.Email ? UsernameType.Phone : UsernameType.Email;
 
-    private async Task OnChangePassword(ChangeEventArgs changeventArgs)
+    private async Task OnChangePassword(ChangeEventArgs changeEventArgs)
     {
         BoxBorderCssPassword = "";
 
@@ -174,7 +174,7 @@ public partial class SignupComponent : ComponentBase
         await Task.Delay(200);
 
         // Password is set here rather than bound, since the input uses @oninput without @bind.
-        NewUser.Password = changeventArgs.Value?.ToString();
+        NewUser.Password = changeEventArgs.Value?.ToString();
 
         if (!NewUser.Password.IsNullOrEmpty())
         {

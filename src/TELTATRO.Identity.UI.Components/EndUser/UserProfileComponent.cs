@@ -36,9 +36,9 @@ public class UserProfileComponent : ComponentBase
         // start while one is running.
         _isBusy = true;
 
-        // The user is fetched again at submit time, so the comparisons in RunCommad are made
+        // The user is fetched again at submit time, so the comparisons in RunCommands are made
         // against current stored values rather than the ones loaded at first render.
-        await RunCommad(await GetAuthenticatedUser(), userProfile);
+        await RunCommands(await GetAuthenticatedUser(), userProfile);
 
         // Navigation happens only after the save commands finish. The arguments are forceLoad
         // false and replace false, so the move stays inside the app and adds a history entry.
@@ -132,7 +132,7 @@ public class UserProfileComponent : ComponentBase
         return claims;
     }
 
-    public async Task RunCommad(UserIdentity user, UserProfileModel profile)
+    public async Task RunCommands(UserIdentity user, UserProfileModel profile)
     {
         // Email and phone are written only when they differ from the stored user, which avoids
         // calling these commands for unchanged values. The profile update below always runs, even

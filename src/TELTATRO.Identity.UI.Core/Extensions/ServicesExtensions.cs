@@ -101,7 +101,7 @@ namespace TELTATRO.Identity.UI.Core.Extensions
                 .TryAddSingleton(new GoogleCaptchaConfiguration()
                 {
                     CaptchaSecretKey = identityUIConfiguration.GoogleCaptchaSecretKey,
-                    CaptchaSitekey = identityUIConfiguration.GoogleCaptchaSiteKey,
+                    CaptchaSiteKey = identityUIConfiguration.GoogleCaptchaSiteKey,
                     CaptchaVerifyUrl = identityUIConfiguration.GoogleCaptchaVerifyUrl
                 });
 

@@ -23,6 +23,6 @@ public class ChangePasswordModel
     public bool IsValidPassword() => new BasicPasswordValidator().IsValid(NewPassword).isValid;
     public string[] GetPasswordValidationErrors() => new BasicPasswordValidator().IsValid(NewPassword).userMessages;
 
-    public (int StrengthScore, string StrengthLable) EvaluatePasswordStrength() =>
+    public (int StrengthScore, string StrengthLabel) EvaluatePasswordStrength() =>
         new PasswordStrengthEvaluator().Evaluate(NewPassword);
 }

@@ -11,7 +11,7 @@ public class BasicPasswordValidator : IPasswordValidator
     /// <summary>
     /// Matches any run of at least 8 characters, so exactly 8 passes; e.g. "Abcdefg1" is accepted.
     /// </summary>
-    private readonly Regex hasMinium8Chars = new Regex(".{8,}");
+    private readonly Regex hasMinimum8Chars = new Regex(".{8,}");
     private readonly Regex hasNumber = new Regex("[0-9]+");
     private readonly Regex hasUpperChar = new Regex("[A-Z]+");
 
@@ -25,7 +25,7 @@ public class BasicPasswordValidator : IPasswordValidator
         }
 
         //validate the length
-        if (!hasMinium8Chars.IsMatch(password))
+        if (!hasMinimum8Chars.IsMatch(password))
         {
             messages.Add("Length must be greater than 8 characters");
         }

@@ -9,7 +9,7 @@ namespace TELTATRO.Identity.UI.Core.Validators;
 public class GoogleCaptchaConfiguration
 {
     public string CaptchaSecretKey { get; set; }
-    public string CaptchaSitekey { get; set; }
+    public string CaptchaSiteKey { get; set; }
     public string CaptchaVerifyUrl { get; set; }
 }
 
@@ -42,14 +42,14 @@ public class CaptchaValidator : ICaptchaValidator
     {
         using HttpClient client = _httpClientFactory.CreateClient();
 
-        FormUrlEncodedContent contet = new FormUrlEncodedContent(new[]
+        FormUrlEncodedContent content = new FormUrlEncodedContent(new[]
         {
             new KeyValuePair<string,string>("secret", _captchaConfiguration.CaptchaSecretKey),
             new KeyValuePair<string,string>("response", token),
             new KeyValuePair<string,string>("remoteip", _httpContextAccessor.HttpContext.Connection.RemoteIpAddress.ToString()),
         }
         );
-        HttpResponseMessage res = await client.PostAsync(_captchaConfiguration.CaptchaVerifyUrl, contet);
+        HttpResponseMessage res = await client.PostAsync(_captchaConfiguration.CaptchaVerifyUrl, content);
         JObject? resJson = JObject.Parse(await res.Content.ReadAsStringAsync());
         // Newtonsoft renders a JSON true as "True", so this string comparison matches only a
         // boolean true.

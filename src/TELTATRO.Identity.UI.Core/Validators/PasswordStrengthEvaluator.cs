@@ -16,7 +16,7 @@ public class PasswordStrengthEvaluator
         { 4, "Very strong" }
     };
 
-    public (int StrengthScore, string StrengthLable) Evaluate(string password)
+    public (int StrengthScore, string StrengthLabel) Evaluate(string password)
     {
         Result score = Zxcvbn.Core.EvaluatePassword(password);
 
