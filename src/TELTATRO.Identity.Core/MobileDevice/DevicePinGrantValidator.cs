@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Security.Claims;
 using System.Threading.Tasks;
+using IdentityServer4;
 using IdentityServer4.Models;
 using IdentityServer4.Validation;
 using Microsoft.AspNetCore.Identity;
@@ -95,7 +96,7 @@ namespace TELTATRO.Identity.Core.MobileDevice
                 user.Id.ToString(),
                 GrantType,
                 claims,
-                "local",
+                IdentityServerConstants.LocalIdentityProvider,
                 null);
         }
     }

@@ -140,7 +140,7 @@ namespace TELTATRO.Identity.UI.Components.EndUser
                 if (IsFormValid())
                 {
                     var authState = await this.AuthenticationStateProvider.GetAuthenticationStateAsync();
-                    var userId = authState.User.Claims.FirstOrDefault(x => x.Type == "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier")?.Value;
+                    var userId = authState.User.Claims.FirstOrDefault(x => x.Type == System.Security.Claims.ClaimTypes.NameIdentifier)?.Value;
                     var errors = await this.UserCommands.ChangePassword(userId, PasswordModel.NewPassword);
                     if (errors is not null && errors.Any())
                         PasswordValidationErrors = PasswordValidationErrors.Concat(errors).ToArray();
@@ -191,11 +191,11 @@ namespace TELTATRO.Identity.UI.Components.EndUser
             };
         }
 
-        private async System.Threading.Tasks.Task OnChangePassword(Microsoft.AspNetCore.Components.ChangeEventArgs changeventArgs)
+        private async System.Threading.Tasks.Task OnChangePassword(Microsoft.AspNetCore.Components.ChangeEventArgs changeEventArgs)
         {
             BoxBorderCssPassword = "";
             await System.Threading.Tasks.Task.Delay(200);
-            PasswordModel.NewPassword = changeventArgs.Value?.ToString();
+            PasswordModel.NewPassword = changeEventArgs.Value?.ToString();
             if (!PasswordModel.NewPassword.IsNullOrEmpty())
                 this.PasswordStrength = this.PasswordModel.IsValidPassword() ? this.PasswordModel.EvaluatePasswordStrength() : (0, "Keep going...");
             PasswordValidationErrors = PasswordModel.GetPasswordValidationErrors();

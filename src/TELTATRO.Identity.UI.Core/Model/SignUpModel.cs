@@ -65,9 +65,9 @@ namespace TELTATRO.Identity.UI.Core.Model
         /// <summary>
         /// Email is only checked when it is the username.
         /// </summary>
-        public bool IsValidEmail() => UsernameType != UsernameType.Email || new BasicEmailValidator().IsValid(Email).Item1;
-        public bool IsValidPassword() => new BasicPasswordValidator().IsValid(Password).Item1;
-        public string[] GetPasswordValidationErrors() => new BasicPasswordValidator().IsValid(Password).Item2;
+        public bool IsValidEmail() => UsernameType != UsernameType.Email || new BasicEmailValidator().IsValid(Email).isValid;
+        public bool IsValidPassword() => new BasicPasswordValidator().IsValid(Password).isValid;
+        public string[] GetPasswordValidationErrors() => new BasicPasswordValidator().IsValid(Password).userMessages;
         public (int, string) EvaluatePasswordStrength() => new PasswordStrengthEvaluator().Evaluate(Password);
 
         #endregion

@@ -44,9 +44,7 @@ public class RoleQueries : IRoleQueries
 
         // "NONE" is returned only when the "roles" field is absent or null; an empty array yields
         // an empty string.
-        string roles = dictionaryRoles == null ? "NONE" : string.Join(", ", dictionaryRoles.Select(x => Convert.ToString(x["name"])));
-
-        return roles;
+        return dictionaryRoles == null ? "NONE" : string.Join(", ", dictionaryRoles.Select(x => Convert.ToString(x["name"])));
     }
 
     public async Task<Role[]> GetRoles()
@@ -74,13 +72,12 @@ public class RoleQueries : IRoleQueries
             return Array.Empty<Role>();
         }
 
-        IEnumerable<Role> roles = dictionaryRoles.Select(dic => new Role
+        return dictionaryRoles.Select(dic => new Role
         {
             Id = dic.GetSafeStringValue("id"),
             Name = dic.GetSafeStringValue("name")
-        });
-
-        return roles.ToArray();
+        })
+        .ToArray();
     }
 
     public async Task<UserIdentity[]> GetRoleUsers(string roleID, string? userNameAndEmailSearchText = null)
@@ -97,8 +94,7 @@ public class RoleQueries : IRoleQueries
 
         JObject jsonObject = JsonConvert.DeserializeObject<JObject>(contentResponse);
         JToken? usersObject = jsonObject["users"];
-        UserIdentity[]? users = usersObject?.ToObject<UserIdentity[]>();
         // Returns null when the response has no "users" field.
-        return users;
+        return usersObject?.ToObject<UserIdentity[]>();
     }
 }

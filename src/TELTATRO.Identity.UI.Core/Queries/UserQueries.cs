@@ -48,15 +48,12 @@ public class UserQueries : DataAccess.Queries.IUserQueries
 
         // Only the id and user name are filled; the other UserRecord fields keep their
         // defaults.
-        IEnumerable<UserRecord> rawFoundUsers = dictionaryUsers.Select(dic => new UserRecord
+        return dictionaryUsers.Select(dic => new UserRecord
         {
             ID = dic.GetSafeStringValue("id"),
             UserName = dic.GetSafeStringValue("userName")
-        });
-
-        return
-            rawFoundUsers
-                .ToArray();
+        })
+        .ToArray();
     }
 
     /// <summary>
@@ -77,8 +74,7 @@ public class UserQueries : DataAccess.Queries.IUserQueries
         JArray jsonObject = JsonConvert.DeserializeObject<JArray>(contentResponse);
         Dictionary<string, object>[]? dictionaryUsers = jsonObject?.ToObject<Dictionary<string, object>[]>();
 
-        IDictionary<string, object>[] foundUsers = dictionaryUsers;
-        return foundUsers;
+        return dictionaryUsers;
     }
 
     public async Task<Claim[]> GetUserClaims(string userID)
@@ -94,8 +90,7 @@ public class UserQueries : DataAccess.Queries.IUserQueries
         JObject jsonObject = JsonConvert.DeserializeObject<JObject>(contentResponse);
         JToken? claimsObject = jsonObject["claims"];
         // Returns null when the "claims" field is missing.
-        Claim[]? claims = claimsObject?.ToObject<Claim[]>();
-        return claims;
+        return claimsObject?.ToObject<Claim[]>();
     }
 
     public async Task<UserIdentity> GetUser(string userID)
@@ -110,8 +105,7 @@ public class UserQueries : DataAccess.Queries.IUserQueries
 
         JObject jsonObject = JsonConvert.DeserializeObject<JObject>(contentResponse);
         // Returns null when the body is JSON null.
-        UserIdentity? user = jsonObject?.ToObject<UserIdentity>();
-        return user;
+        return jsonObject?.ToObject<UserIdentity>();
     }
 
     public async Task<Role[]> GetUserRoles(string userID)
@@ -148,12 +142,11 @@ public class UserQueries : DataAccess.Queries.IUserQueries
     /// </summary>
     public async Task<IDictionary<string, Role[]>> GetRolesByUsers(string[] userIDs)
     {
-        var conten = new
+        var body = new
         {
             Users = userIDs
         };
-        string myContent = JsonConvert.SerializeObject(conten);
-        using StringContent content = new StringContent(myContent.ToString(), Encoding.UTF8, "application/json");
+        using StringContent content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
 
         HttpResponseMessage responseMessage = await _client.PostAsync("users/roles-for-users", content);
         string contentResponse = await responseMessage.Content.ReadAsStringAsync();
@@ -183,12 +176,11 @@ public class UserQueries : DataAccess.Queries.IUserQueries
     /// </summary>
     public async Task<IDictionary<string, bool>> GetIsLockedStateByUsers(string[] userIDs)
     {
-        var conten = new
+        var body = new
         {
             Users = userIDs
         };
-        string myContent = JsonConvert.SerializeObject(conten);
-        using StringContent content = new StringContent(myContent.ToString(), Encoding.UTF8, "application/json");
+        using StringContent content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
 
         HttpResponseMessage responseMessage = await _client.PostAsync("users/is-locked-for-users", content);
         string contentResponse = await responseMessage.Content.ReadAsStringAsync();
@@ -207,28 +199,26 @@ public class UserQueries : DataAccess.Queries.IUserQueries
     /// Never throws; any failure, including a transport exception, comes back as false with a
     /// message.
     /// </summary>
-    public async Task<(bool fountUser, string tenantCode)> GetUserTenantClaim(string userID)
+    public async Task<(bool foundUser, string tenantCode)> GetUserTenantClaim(string userID)
     {
         try
         {
-            HttpResponseMessage responseMessageAddClaim = await _client.GetAsync($"users/{userID}/claims");
-            if (!responseMessageAddClaim.IsSuccessStatusCode)
+            HttpResponseMessage responseMessage = await _client.GetAsync($"users/{userID}/claims");
+            if (!responseMessage.IsSuccessStatusCode)
             {
-                string responseContent = await responseMessageAddClaim.Content.ReadAsStringAsync();
+                string responseContent = await responseMessage.Content.ReadAsStringAsync();
                 // The error body is preferred, and the reason phrase is used only when the body is
                 // empty.
                 if (!string.IsNullOrEmpty(responseContent)) return (false, responseContent);
-                string errorMessage = responseMessageAddClaim.ReasonPhrase;
-                return (false, errorMessage);
+                return (false, responseMessage.ReasonPhrase);
             }
 
-            string response = await responseMessageAddClaim.Content.ReadAsStringAsync();
             // The raw claims JSON is returned unparsed for the caller to read.
-            return (true, response);
+            return (true, await responseMessage.Content.ReadAsStringAsync());
         }
         catch (Exception ex)
         {
-            return (false, ex.Message.ToString());
+            return (false, ex.Message);
         }
     }
 
@@ -238,8 +228,8 @@ public class UserQueries : DataAccess.Queries.IUserQueries
     public async Task<bool> TestIfUserIsLocked(string userID)
     {
         HttpResponseMessage response = await _client.GetAsync($"users/{userID}/is-locked");
-        string responceContent = await response.Content.ReadAsStringAsync();
-        dynamic json = JObject.Parse(responceContent);
+        string responseContent = await response.Content.ReadAsStringAsync();
+        dynamic json = JObject.Parse(responseContent);
 
         return (bool)json.isLocked;
     }
